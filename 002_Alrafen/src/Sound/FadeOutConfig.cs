@@ -1,0 +1,12 @@
+namespace Alrafen.Sound
+{
+	using UnityEngine;
+
+	/// <summary>
+	/// Holds the curve that shapes how a fade-out ramps down on this object.
+	/// </summary>
+	public class FadeOutConfig : Component {
+
+		public AnimationCurve fadeOutConfig;
+	}
+}
