@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Alrafen;
 using Alrafen.Utils;
-using Alrafen.Data;
 using Alrafen.Sound;
 
 

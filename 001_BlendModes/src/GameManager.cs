@@ -819,7 +819,7 @@ public class GameManager : MonoBehaviour
     public void EnemyDestroyed(LifeComponent.EnemyType enemyType)
     {
         _enemiesDestroyed++;
-        if (enemyType == LifeComponent.EnemyType.Ghost)
+        if (enemyType == LifeComponent.EnemyType.GHOST)
         {
             _ghostsDefeated++;
         }

@@ -5,7 +5,7 @@ namespace AI
 	/// <summary>
 	/// Manager with no behaviour of its own. It only logs and defers to the base class.
 	/// </summary>
-	public class AIManager : Alrafen.Manager
+	public class AIManager : Alrafen.BehaviourTreeManager
 	{
 		public AIManager ()
 		{

@@ -76,4 +76,14 @@ namespace BlendModes
         /// </summary>
         EverythingButMask,
     }
+
+    /// <summary>
+    /// The layer blend modes; BlendMaterials makes the shader keyword "Bm" plus the name.
+    /// </summary>
+    public enum BlendMode
+    {
+        Normal, Darken, Multiply, ColorBurn, LinearBurn, DarkerColor, Lighten, Screen, ColorDodge, LinearDodge,
+        LighterColor, Overlay, SoftLight, HardLight, VividLight, LinearLight, PinLight, HardMix, Difference,
+        Exclusion, Subtract, Divide, Hue, Saturation, Color, Luminosity
+    }
 }

@@ -26,7 +26,7 @@ namespace Comp
 			Instance.OnLevelLoaded += LevelLoaded;
 
 			//All Alrafen managers MUST BE INITIALIZED always. If your project is a 3D project, call AddManager<Raycast3DManager>();
-			AddManager<Timer.TimerManager> ();
+			AddManager<Alrafen.Timer.TimerManager> ();
 			// Stored in a static field so other scripts reach it through MainGame.
 			localizationManager = AddManager<LocalizationManager> ("Localization", string.Empty);
 			AddManager<AI.AIManager> ();
@@ -59,7 +59,7 @@ namespace Comp
 			Debug.Log ("PelroroGame::DeInitialize()");
 
 			//Destroy all managers when the application is finished.
-			RemoveManager<Timer.TimerManager> ();
+			RemoveManager<Alrafen.Timer.TimerManager> ();
 			RemoveManager<LocalizationManager> ();
 			RemoveManager<AI.AIManager> ();
 			// Unlike the others, MenuManager is not added in Initialize. The sound, analytics and

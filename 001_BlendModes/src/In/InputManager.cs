@@ -9,7 +9,7 @@ namespace In
     public class MouseButtonEventArgs
     {
         public MouseButtons button;
-        public Alrafen.KeyState state;
+        public KeyState state;
     }
 
     public class MouseMoveEventArgs

@@ -1,4 +1,3 @@
-using Alrafen.Core;
 
 namespace Alrafen.I18n
 {

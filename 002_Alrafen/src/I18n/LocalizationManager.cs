@@ -1,5 +1,3 @@
-using Alrafen.Core;
-using Alrafen.Animation;
 
 namespace Alrafen.I18n
 {

@@ -5,7 +5,7 @@ namespace Alrafen.Sound
 	/// <summary>
 	/// Holds the curve that shapes how a fade-out ramps down on this object.
 	/// </summary>
-	public class FadeOutConfig : Component {
+	public class FadeOutConfig : MonoBehaviour {
 
 		public AnimationCurve fadeOutConfig;
 	}

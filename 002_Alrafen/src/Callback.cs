@@ -1,0 +1,23 @@
+namespace Alrafen
+{
+	public delegate void Callback();
+	public delegate void Callback<T>(T arg1);
+	public delegate void Callback<T, U>(T arg1, U arg2);
+	public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
+
+	/// <summary>
+	/// What a behaviour task's Run answers.
+	/// </summary>
+	public enum RunResult
+	{
+		Success,
+		Failure
+	}
+
+	public enum TaskStatus
+	{
+		Ready,
+		Running,
+		Done
+	}
+}
