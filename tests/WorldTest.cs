@@ -24,13 +24,20 @@ namespace Tests
 
         protected WorldTest()
         {
-            World.Clear();
+            Restart();
             World.PlayerPrefsPath = prefs;
+            UnityEngine.Random.InitState(7);
+        }
+
+        /// <summary>Ends the world as a quit does and clears what the game left in the static notification tables.</summary>
+        protected void Restart()
+        {
+            World.Clear();
+            Log.Clear();
             World.Log = Log.Add;
             Notifications<bool>.Clear();
             Notifications<int>.Clear();
             Notifications<string>.Clear();
-            UnityEngine.Random.InitState(7);
         }
 
         public void Dispose()
