@@ -57,7 +57,6 @@ namespace StandIn
             ResumeCoroutines(true);
             inEndOfFrame = false;
             ProcessDestroys(false);
-            Input.EndFrame();
         }
 
         /// <summary>Runs frames of frameSeconds each until the given span of unscaled time has passed.</summary>

@@ -64,8 +64,11 @@ namespace UnityEngine
         internal static void SetButton(string name, bool down) { Set("button:" + name, down); }
         static void Set(string id, bool down) { if (down) held.Add(id); else held.Remove(id); }
 
-        internal static void BeginFrame() { seen.Clear(); seen.UnionWith(held); }
-        internal static void EndFrame() { seenBefore.Clear(); seenBefore.UnionWith(seen); }
+        internal static void BeginFrame()
+        {
+            seenBefore.Clear(); seenBefore.UnionWith(seen);
+            seen.Clear(); seen.UnionWith(held);
+        }
 
         internal static void Reset()
         {
