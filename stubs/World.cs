@@ -59,10 +59,11 @@ namespace StandIn
             ProcessDestroys(false);
         }
 
-        /// <summary>Runs frames of frameSeconds each until the given span of unscaled time has passed.</summary>
+        /// <summary>Runs equal frames of about frameSeconds each that together span the given unscaled time.</summary>
         public static void Run(float seconds, float frameSeconds = 1f / 30f)
         {
-            for (float t = 0; t < seconds - 1e-6f && !HasQuit; t += frameSeconds) Step(Math.Min(frameSeconds, seconds - t));
+            int frames = Math.Max(1, (int)Math.Round(seconds / frameSeconds));
+            for (int i = 0; i < frames && !HasQuit; i++) Step(seconds / frames);
         }
 
         /// <summary>Empties the world: objects, coroutines, time, input, PlayerPrefs and settings.</summary>

@@ -61,9 +61,8 @@ namespace Alrafen
 
         protected void Update()
         {
-            // GetKey is true on every frame the key is held, so holding Space flips show once per
-            // frame, and the final state depends on how many frames it was held.
-            if (Game.DebugMode && Input.GetKey(KeyCode.Space))
+            // Each press of Space flips show once, however long it is held.
+            if (Game.DebugMode && Input.GetKeyDown(KeyCode.Space))
             {
                 show = !show;
             }
