@@ -69,8 +69,7 @@ namespace StandIn
         /// <summary>Empties the world: objects, coroutines, time, input, PlayerPrefs and settings.</summary>
         public static void Clear()
         {
-            foreach (GameObject go in objects.ToArray())
-                if (go.transform.parent == null && !go.destroyed) DestroyNow(go);
+            End();
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroys.Clear(); nextFrame.Clear();
             Exceptions.Clear();
             Physics.Clear();
@@ -81,6 +80,14 @@ namespace StandIn
             AdNetwork.Reset();
             FrameCount = 0;
             HasQuit = false;
+        }
+
+        /// <summary>Destroys every object and stops the frames, as a quit does.</summary>
+        internal static void End()
+        {
+            foreach (GameObject go in objects.ToArray())
+                if (go.transform.parent == null && !go.destroyed) DestroyNow(go);
+            HasQuit = true;
         }
 
         /// <summary>Calls the action at the start of the next frame.</summary>

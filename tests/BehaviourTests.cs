@@ -51,8 +51,8 @@ namespace Tests
             Run(1f);
             Assert.Equal(90f, rotator.transform.eulerAngles.y, 0);
             Run(2f);
-            Assert.Equal(5f, tilt.transform.localEulerAngles.y, 1);
-            Assert.Equal(0f, tilt.transform.localEulerAngles.x, 1);
+            Assert.Equal(5f, tilt.transform.localRotation.eulerAngles.y, 1);
+            Assert.Equal(0f, tilt.transform.localRotation.eulerAngles.x, 1);
         }
 
         [Fact]

@@ -26,19 +26,18 @@ namespace UnityEngine
             get
             {
                 CultureInfo culture = CultureInfo.CurrentUICulture;
-                if (culture.Name.StartsWith("zh")) return culture.Name.Contains("Hant") || culture.Name.EndsWith("TW") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
                 string english = culture.TwoLetterISOLanguageName == "iv" ? "" : culture.EnglishName.Split(' ')[0];
                 return Enum.TryParse(english, out SystemLanguage language) && english.Length > 0 ? language : SystemLanguage.Unknown;
             }
         }
 
-        /// <summary>Sends OnApplicationQuit, saves PlayerPrefs and ends the world.</summary>
+        /// <summary>Sends OnApplicationQuit, saves PlayerPrefs and ends the world: its objects are destroyed and no frame runs after.</summary>
         public static void Quit()
         {
             if (World.HasQuit) return;
             World.SendToAll("OnApplicationQuit");
             PlayerPrefs.Save();
-            World.HasQuit = true;
+            World.End();
         }
 
         internal static void Reset()
@@ -130,8 +129,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static int qualityLevel { get; private set; }
-        public static void SetQualityLevel(int index) { qualityLevel = index; }
+        public static void SetQualityLevel(int index) { }
     }
 
     public static class Screen

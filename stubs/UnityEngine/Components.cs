@@ -47,15 +47,6 @@ namespace UnityEngine
         readonly HashSet<string> keywords = new HashSet<string>();
 
         public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            properties = new Dictionary<string, object>(source.properties);
-            keywords = new HashSet<string>(source.keywords);
-        }
-
         public Shader shader { get; set; }
         public void SetColor(string name, Color value) { properties[name] = value; }
         public Color GetColor(string name) { return properties.TryGetValue(name, out object v) && v is Color c ? c : new Color(0, 0, 0, 0); }
@@ -68,19 +59,13 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] bool m_Enabled = true;
-        [SerializeField] Material m_SharedMaterial;
         Material instance;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public Material sharedMaterial { get { return instance ?? m_SharedMaterial; } set { m_SharedMaterial = value; instance = null; } }
 
         public Material material
         {
-            get
-            {
-                if (instance == null) instance = m_SharedMaterial == null ? new Material(Shader.Find("Standard")) : new Material(m_SharedMaterial);
-                return instance;
-            }
+            get { return instance ?? (instance = new Material(Shader.Find("Standard"))); }
             set { instance = value; }
         }
     }
