@@ -23,6 +23,8 @@ namespace Play
         public static void Build()
         {
             MenuItems = new Dictionary<string, GameObject>();
+            // GameManager comes first, so that it hears OnApplicationQuit before the analytics
+            // manager sends the session that it fills in.
             GameObject gameManager = Make("GameManager", null);
             GameObject canvas = Make("Canvas", null);
             GameObject game = Make("Game", null);
