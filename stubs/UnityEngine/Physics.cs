@@ -86,7 +86,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static List<(Collider, Collider)> touching = new List<(Collider, Collider)>();
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
@@ -94,7 +94,7 @@ namespace UnityEngine
             return false;
         }
 
-        internal static void Clear() { touching = new HashSet<(Collider, Collider)>(); }
+        internal static void Clear() { touching = new List<(Collider, Collider)>(); }
 
         internal static void Simulate()
         {
@@ -104,7 +104,8 @@ namespace UnityEngine
                     foreach (Collider c in go.GetComponents<Collider>())
                         if (c.enabled) live.Add(c);
 
-            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            // Pairs are kept in a list, so that the messages go out in the same order on every run.
+            List<(Collider, Collider)> now = new List<(Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
                 {
@@ -113,7 +114,8 @@ namespace UnityEngine
                     now.Add((a, b));
                 }
 
-            HashSet<(Collider, Collider)> before = touching;
+            HashSet<(Collider, Collider)> before = new HashSet<(Collider, Collider)>(touching), current = new HashSet<(Collider, Collider)>(now);
+            List<(Collider, Collider)> previous = touching;
             touching = now;
             foreach ((Collider a, Collider b) in now)
             {
@@ -129,9 +131,9 @@ namespace UnityEngine
                 }
                 else if (trigger) Tell(a, b, "OnTriggerStay");
             }
-            foreach ((Collider a, Collider b) in before)
+            foreach ((Collider a, Collider b) in previous)
             {
-                if (now.Contains((a, b)) || !(a.isTrigger || b.isTrigger) || !Eligible(a) || !Eligible(b)) continue;
+                if (current.Contains((a, b)) || !(a.isTrigger || b.isTrigger) || !Eligible(a) || !Eligible(b)) continue;
                 Tell(a, b, "OnTriggerExit");
             }
         }
