@@ -1,5 +1,6 @@
-// Stand-in for the Vungle ads SDK: there is no ad network. init finishes at the next frame,
-// loadAd makes a placement playable, and playAd starts and finishes a completed view.
+// Stand-ins for the Vungle ads SDK and the Oculus plugin: there is no ad network and no headset.
+// Vungle's init finishes at the next frame, loadAd makes a placement playable, and playAd starts and
+// finishes a completed view; OVRPlugin keeps the CPU and GPU levels set on it.
 using System;
 using System.Collections.Generic;
 
