@@ -28,7 +28,7 @@ namespace Alrafen.Sound
 		{
 			StopFadeOut();
 			Stop(ref _fadeIn);
-			Apply(clip);
+			SoundManager.SetAudioSourceSettings(Source, clip);
 			Source.volume = 0;
 			Source.Play();
 			_fadeIn = StartCoroutine(FadeInR(clip.volume));
@@ -54,7 +54,7 @@ namespace Alrafen.Sound
 			yield return _fadeOut;
 			if (skipFadeIn)
 			{
-				Apply(clip);
+				SoundManager.SetAudioSourceSettings(Source, clip);
 				Source.Play();
 			}
 			else
@@ -74,7 +74,7 @@ namespace Alrafen.Sound
 		public void PlayWithCurve(AudioClipWrapper clip, AnimationCurve curve)
 		{
 			StopPlayCurve();
-			Apply(clip);
+			SoundManager.SetAudioSourceSettings(Source, clip);
 			Source.Play();
 			_curve = StartCoroutine(CurveR(curve, clip.volume));
 		}
@@ -175,7 +175,7 @@ namespace Alrafen.Sound
 			while (queue.Count > 0)
 			{
 				AudioClipWrapper clip = queue[0];
-				Apply(clip);
+				SoundManager.SetAudioSourceSettings(Source, clip);
 				Source.Play();
 				float t = 0;
 				while (t < clip.audio.length)
@@ -213,19 +213,6 @@ namespace Alrafen.Sound
 				Source.clip = null;
 			}
 			_fxEnd = null;
-		}
-
-		private void Apply(AudioClipWrapper clip)
-		{
-			AudioSource source = Source;
-			source.clip = clip.audio;
-			source.outputAudioMixerGroup = clip.output;
-			source.volume = clip.volume;
-			source.pitch = clip.pitch;
-			source.panStereo = clip.pan;
-			source.loop = clip.loop;
-			source.spatialBlend = clip.factor3D;
-			fadeOutConfig = clip.fadeOutCurve;
 		}
 
 		private void Stop(ref Coroutine routine)

@@ -134,7 +134,7 @@ namespace Alrafen.Sound
 		/// Copies every per-clip setting onto the source, so a reused slot carries nothing over
 		/// from its previous clip except the 3D values.
 		/// </summary>
-		private void SetAudioSourceSettings(AudioSource source, AudioClipWrapper audio)
+		internal static void SetAudioSourceSettings(AudioSource source, AudioClipWrapper audio)
 		{
 			source.clip = audio.audio;
 			source.outputAudioMixerGroup = audio.output;
@@ -177,7 +177,7 @@ namespace Alrafen.Sound
 					}
 					else
 					{
-						this.SetAudioSourceSettings(this._backgroundAudioSource, audioClip);
+						SetAudioSourceSettings(this._backgroundAudioSource, audioClip);
 						this._backgroundAudioSource.Play();
 					}
 				}
@@ -277,7 +277,7 @@ namespace Alrafen.Sound
 						
 						
 						//Setup				
-						this.SetAudioSourceSettings(source, clip);
+						SetAudioSourceSettings(source, clip);
 						
 						soundSpot.transform.position = position;
 						
