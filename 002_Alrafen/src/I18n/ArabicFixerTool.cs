@@ -77,18 +77,24 @@ namespace Alrafen.I18n
 		}
 
 		/// <summary>
-		/// The nearest letter from index i in the given direction, skipping tashkeel, or '\0'.
+		/// The index of the nearest character from index i in the given direction, skipping
+		/// tashkeel, or -1.
 		/// </summary>
-		private static char Neighbour(string line, int i, int step)
+		private static int Neighbour(string line, int i, int step)
 		{
 			for (int j = i + step; j >= 0 && j < line.Length; j += step)
 			{
 				if (!IsTashkeel(line[j]))
 				{
-					return line[j];
+					return j;
 				}
 			}
-			return '\0';
+			return -1;
+		}
+
+		private static char At(string line, int index)
+		{
+			return index < 0 ? '\0' : line[index];
 		}
 
 		private static List<char> Shape(string line)
@@ -128,22 +134,16 @@ namespace Alrafen.I18n
 					continue;
 				}
 
-				char before = Neighbour(line, i, -1);
-				bool joinsBefore = forms >= 2 && Forms(before) == 4;
-
-				int nextIndex = i + 1;
-				while (nextIndex < line.Length && IsTashkeel(line[nextIndex]))
+				bool joinsBefore = forms >= 2 && Forms(At(line, Neighbour(line, i, -1))) == 4;
+				int nextIndex = Neighbour(line, i, 1);
+				char after = At(line, nextIndex);
+				if (c == Lam && LamAlef.ContainsKey(after))
 				{
-					nextIndex++;
-				}
-				if (c == Lam && nextIndex < line.Length && LamAlef.ContainsKey(line[nextIndex]))
-				{
-					output.Add((char)(LamAlef[line[nextIndex]] + (joinsBefore ? 1 : 0)));
+					output.Add((char)(LamAlef[after] + (joinsBefore ? 1 : 0)));
 					i = nextIndex;
 					continue;
 				}
 
-				char after = Neighbour(line, i, 1);
 				bool joinsAfter = forms == 4 && Forms(after) >= 2;
 				int offset = joinsBefore ? (joinsAfter ? 3 : 1) : (joinsAfter ? 2 : 0);
 				output.Add((char)(FirstForm[c] + offset));
