@@ -56,7 +56,7 @@ namespace StandIn
             inEndOfFrame = true;
             ResumeCoroutines(true);
             inEndOfFrame = false;
-            ProcessDestroys(false);
+            ProcessDestroys();
         }
 
         /// <summary>Runs equal frames of about frameSeconds each that together span the given unscaled time.</summary>
@@ -100,7 +100,7 @@ namespace StandIn
             foreach (Action a in actions) Guard(a);
         }
 
-        internal static void Guard(Action a)
+        static void Guard(Action a)
         {
             try { a(); }
             catch (Exception e) { Report(e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e); }
@@ -217,6 +217,7 @@ namespace StandIn
         {
             co.waitingFor = null;
             co.endOfFrame = false;
+            co.resumeAt = 0;
             while (!co.done)
             {
                 IEnumerator top = co.stack.Peek();
@@ -235,7 +236,6 @@ namespace StandIn
                 else if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
                 else if (y is WaitForEndOfFrame) co.endOfFrame = true;
                 co.readyFrame = (y is WaitForEndOfFrame && !inEndOfFrame) ? FrameCount : FrameCount + 1;
-                if (!(y is WaitForSeconds)) co.resumeAt = 0;
                 return;
             }
         }
@@ -247,7 +247,7 @@ namespace StandIn
                 if (co.done) continue;
                 if (co.owner.destroyed) { co.done = true; continue; }
                 if (co.endOfFrame != endOfFrame || FrameCount < co.readyFrame || Time.time < co.resumeAt - 1e-6f) continue;
-                if (co.waitingFor is Coroutine other && !other.done) continue;
+                if (co.waitingFor != null && !co.waitingFor.done) continue;
                 Advance(co);
             }
             coroutines.RemoveAll(c => c.done);
@@ -272,11 +272,11 @@ namespace StandIn
             pendingDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
         }
 
-        internal static void ProcessDestroys(bool all)
+        static void ProcessDestroys()
         {
             for (int pass = 0; pass < 10; pass++)
             {
-                List<KeyValuePair<Object, float>> due = pendingDestroys.FindAll(p => all || p.Value <= Time.time + 1e-6f);
+                List<KeyValuePair<Object, float>> due = pendingDestroys.FindAll(p => p.Value <= Time.time + 1e-6f);
                 if (due.Count == 0) return;
                 foreach (KeyValuePair<Object, float> p in due) pendingDestroys.Remove(p);
                 foreach (KeyValuePair<Object, float> p in due) DestroyNow(p.Key);

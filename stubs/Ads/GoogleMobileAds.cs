@@ -43,9 +43,7 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            if (!loaded) return;
-            loaded = false;
-            StandIn.AdNetwork.Shown.Add(adUnitId);
+            if (!StandIn.AdNetwork.Show(ref loaded, adUnitId)) return;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
@@ -81,9 +79,7 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            if (!loaded) return;
-            loaded = false;
-            StandIn.AdNetwork.Shown.Add(adUnitId);
+            if (!StandIn.AdNetwork.Show(ref loaded, adUnitId)) return;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdStarted?.Invoke(this, EventArgs.Empty);
             if (!StandIn.AdNetwork.TakeSkip()) OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
@@ -105,6 +101,15 @@ namespace StandIn
 
         public static void FailNextLoad(string message) { nextFailure = message; }
         public static void CloseNextRewardedEarly() { skipNextReward = true; }
+
+        /// <summary>Shows a loaded ad: it is no longer loaded, and is counted as shown.</summary>
+        internal static bool Show(ref bool loaded, string adUnitId)
+        {
+            if (!loaded) return false;
+            loaded = false;
+            Shown.Add(adUnitId);
+            return true;
+        }
 
         internal static string TakeFailure() { string f = nextFailure; nextFailure = null; return f; }
         internal static bool TakeSkip() { bool s = skipNextReward; skipNextReward = false; return s; }

@@ -26,8 +26,7 @@ namespace UnityEngine
             get
             {
                 CultureInfo culture = CultureInfo.CurrentUICulture;
-                string english = culture.TwoLetterISOLanguageName == "iv" ? "" : culture.EnglishName.Split(' ')[0];
-                return Enum.TryParse(english, out SystemLanguage language) && english.Length > 0 ? language : SystemLanguage.Unknown;
+                return Enum.TryParse(culture.EnglishName.Split(' ')[0], out SystemLanguage language) ? language : SystemLanguage.Unknown;
             }
         }
 

@@ -198,7 +198,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
-        internal object waitingFor;
+        internal Coroutine waitingFor;
         internal int readyFrame;
         internal float resumeAt;
         internal bool endOfFrame;
