@@ -101,7 +101,6 @@ namespace Tests
             Assert.Contains("Msg: idle", Log);
             Assert.Contains(Log, line => line.Contains("BehaviourAction 'unknownTask' not found"));
 
-            Game.Blackboard.BlackboardLateUpdate();
             World.Step(Frame);
             Assert.Equal(1, attacks);
             Notifications.RemoveAllListeners("Attack");

@@ -96,7 +96,7 @@ namespace Alrafen
         /// </summary>
         public void BlackboardLateUpdate()
         {
-            // Clears volatile variables only. Nothing shown here calls it.
+            // Clears volatile variables only. Game calls it at the end of every frame.
             volatileVariables.Clear();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -30,6 +31,17 @@ namespace Alrafen
 			Instance = this;
 			SceneManager.sceneLoaded += SceneLoaded;
 			Initialize();
+			StartCoroutine(ClearBlackboard());
+		}
+
+		// The volatile variables last one frame: they are cleared once every tree has run.
+		private IEnumerator ClearBlackboard()
+		{
+			while (true)
+			{
+				yield return new WaitForEndOfFrame();
+				Blackboard.BlackboardLateUpdate();
+			}
 		}
 
 		protected void OnDestroy()
