@@ -67,6 +67,10 @@ namespace Tests
             Vector3 angles = lantern.transform.eulerAngles;
             Assert.Equal(135f, angles.y, 2);
             Assert.Equal(0f, angles.x, 2);
+
+            camera.transform.position = new Vector3(-10, 5, 0);
+            World.Step(Frame);
+            Assert.Equal(225f, lantern.transform.eulerAngles.y, 2);
         }
 
         [Fact]

@@ -24,9 +24,9 @@ public class LanternLookAt : MonoBehaviour
         if (v.y< 180f - maxAngle && v.y>0)
         {
             v.y = 180f - maxAngle;
-        }else if( v.y < - 180f + maxAngle)
+        }else if( v.y > 180f + maxAngle)
         {
-            v.y = -180f + maxAngle;
+            v.y = 180f + maxAngle;
         }
         
         v.z = 0;
