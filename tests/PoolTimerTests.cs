@@ -70,6 +70,10 @@ namespace Tests
             int scaled = 0, unscaled = 0, notified = 0;
             Notifications.AddListener("OnTimerTimeOut", () => notified++);
             TimerManager timers = Game.GetManager<TimerManager>();
+            int removed = 0;
+            Timer selfRemoving = null;
+            selfRemoving = new Timer(0.5f, 0, 3, true, true, () => { removed++; timers.RemoveTimer(selfRemoving); });
+            timers.AddTimer(selfRemoving);
             timers.AddTimer(new Timer(0.5f, 0, 0, true, true, () => scaled++));
             timers.AddTimer(new Timer(0.5f, 0, 0, true, true, () => unscaled++, true));
 
@@ -80,6 +84,8 @@ namespace Tests
             Time.timeScale = 1;
             Run(1f);
             Assert.Equal(1, scaled);
+            Assert.Equal(1, removed);
+            Assert.Empty(World.Exceptions);
             Assert.Equal(0, notified);
             Notifications.RemoveAllListeners("OnTimerTimeOut");
         }

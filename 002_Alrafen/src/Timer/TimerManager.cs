@@ -78,6 +78,12 @@ namespace Alrafen.Timer
 					Notifications.Invoke(timer.OnCompleteNotify);
 				}
 
+				// A callback that removed its own timer stops it.
+				if (!_triggerTimes.ContainsKey(timer))
+				{
+					continue;
+				}
+
 				if (timer.RepeatCount > 0)
 				{
 					timer.RepeatCount--;
