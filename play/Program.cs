@@ -1,6 +1,7 @@
 // The start: does the engine's part on the stand-in. It builds the scene, then reads one command a
 // line until the input ends, runs frames for it, and answers with what the UI shows.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using StandIn;
 using UnityEngine;
@@ -89,16 +90,26 @@ namespace Play
             World.Step(FrameSeconds);
         }
 
-        /// <summary>What the UI shows: points, rounds, lives, scores, the canvas's last trigger, and what is active.</summary>
+        /// <summary>What the UI shows: points, rounds, lives, scores, the canvas's last trigger, what is active and where, and the lose panel's counts.</summary>
         public static string Status()
         {
             UIManager ui = Scene.UI;
             Animator canvas = ui.GetComponent<Animator>();
             string screen = canvas.Triggers.Count > 0 ? canvas.Triggers[canvas.Triggers.Count - 1] : "start";
+            string lost = screen == "gameOver" ? string.Format(" | saved {0} ghosts {1} crows {2}", ui.ships.text, ui.ghosts.text, ui.crows.text) : "";
             if (canvas.GetBool("tryAgain")) screen += " (tryAgain)";
-            return string.Format("points {0} | rounds {1} | lives {2} | high {3} | last {4} | screen {5} | boats {6} | monsters {7}",
+            return string.Format("points {0} | rounds {1} | lives {2} | high {3} | last {4} | screen {5} | boats {6} | monsters {7}{8}",
                 ui.pointsDisplayGame.text, ui.roundsGame.text, ui.lifesCount.text, ui.highScoreStartPanel.text, ui.lastScoreStartPanel.text,
-                screen, GameObject.FindGameObjectsWithTag("Ship").Length, Scene.Enemies.activeEnemies.Count);
+                screen, Places(GameObject.FindGameObjectsWithTag("Ship")), Places(Scene.Enemies.activeEnemies), lost);
+        }
+
+        /// <summary>How many objects, then each one's place on the sea, (x, z) rounded to whole units.</summary>
+        static string Places(ICollection<GameObject> objects)
+        {
+            string places = objects.Count.ToString();
+            foreach (GameObject go in objects)
+                places += string.Format(" ({0}, {1})", (int)Math.Round(go.transform.position.x), (int)Math.Round(go.transform.position.z));
+            return places;
         }
     }
 }
