@@ -71,6 +71,20 @@ namespace Tests
             Assert.Single(AdNetwork.Shown);
             Assert.True(Scene.Game.gameStarted);
             Assert.Equal(1f, Time.timeScale);
+
+            PlayerPrefs.SetInt("AdsCounter", 0);
+            PlayerPrefs.Save();
+            Restart();
+            AdNetwork.FailNextLoad("no fill");
+            StartScene();
+            Click("start");
+            Run(2f);
+            Assert.Empty(AdNetwork.Shown);
+            Comp.MainGame.adsManager.GetAdMobProvider().LoadAd();
+            Run(1f);
+            Assert.Single(AdNetwork.Shown);
+            Assert.True(Scene.Game.gameStarted);
+            Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]
@@ -167,10 +181,22 @@ namespace Tests
             Scene.Enemies.Reset();
             WreckABoat();
             AdNetwork.CloseNextRewardedEarly();
+            AdNetwork.FailNextLoad("no fill");
             Click("retry");
             Run(1f);
             Assert.True(Scene.Game.gameStarted);
             Assert.InRange(Points, 0, 1);
+
+            Scene.Enemies.Reset();
+            WreckABoat();
+            points = Points;
+            Click("retry");
+            Run(2f);
+            Assert.False(Scene.Game.gameStarted);
+            Comp.MainGame.adsManager.GetAdMobProvider().LoadRewardedAd();
+            Run(1f);
+            Assert.True(Scene.Game.gameStarted);
+            Assert.InRange(Points, points, points + 1);
         }
 
         [Fact]

@@ -589,8 +589,8 @@ public class GameManager : MonoBehaviour
         bool loaded = false;
         float t = 0;
         circleBar.SetActive(true);
-        // Waits up to 12 unscaled seconds for the ad to load; if it loads in time the ad itself is
-        // not played here.
+        // Waits up to 12 unscaled seconds for the ad to load; if it loads in time it is played, and
+        // its end starts the match.
         while (t < 12)
         {
             if (Comp.MainGame.adsManager.GetAdMobProvider().IsAdLoaded())
@@ -615,6 +615,11 @@ public class GameManager : MonoBehaviour
             }
             circleBar.SetActive(false);
             StartGame();
+        }
+        else
+        {
+            circleBar.SetActive(false);
+            Comp.MainGame.adsManager.PlayAd();
         }
     }
 
@@ -646,6 +651,11 @@ public class GameManager : MonoBehaviour
             }
             circleBar.SetActive(false);
             StartGame();
+        }
+        else
+        {
+            circleBar.SetActive(false);
+            Comp.MainGame.adsManager.PlayRewardedAd();
         }
     }
 

@@ -166,10 +166,12 @@ namespace Alrafen.Ads {
 			// rewardedAd is an index into placementIDs and must be below its length.
 			string id = placementIDs[rewardedAd];
 			// RewardBasedVideoAd.Instance is shared, so every call reuses the same rewarded ad
-			// object.
-			rewardBasedVideo = RewardBasedVideoAd.Instance;
+			// object, and its handlers are subscribed on the first call only.
+			if (rewardBasedVideo == null) {
+				rewardBasedVideo = RewardBasedVideoAd.Instance;
 
-			InitHandlers();
+				InitHandlers();
+			}
 
 			AdRequest request = new AdRequest.Builder().Build();
 			rewardBasedVideo.LoadAd(request, id);

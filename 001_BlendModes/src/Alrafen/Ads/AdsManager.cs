@@ -112,11 +112,13 @@ namespace Alrafen.Ads {
 
 			int randomServiceIndex = RandomHelper.DiceWithWeights(orderedProbArray);
 
-			// On a miss, the chosen provider is asked to load and another index is drawn
-			// uniformly, so the weights only shape the first pick.
-			while(!_services[randomServiceIndex].IsAdLoaded()) {
+			// On a miss, the chosen provider is asked to load and the next one is tried, so the
+			// weights only shape the first pick. A load finishes later, so each provider is tried
+			// once; if none has an ad, the last one tried is asked to play and shows nothing.
+			int misses = 0;
+			while(!_services[randomServiceIndex].IsAdLoaded() && misses++ < _services.Count) {
 				_services[randomServiceIndex].LoadAd();
-				randomServiceIndex = UnityEngine.Random.Range(0, _services.Count);
+				randomServiceIndex = (randomServiceIndex + 1) % _services.Count;
 			}
 			_services[randomServiceIndex].PlayAd();
 
@@ -138,9 +140,10 @@ namespace Alrafen.Ads {
 
 			int randomServiceIndex = RandomHelper.DiceWithWeights(orderedProbArray);
 
-			while(!_services[randomServiceIndex].IsRewardedAdLoaded()) {
+			int misses = 0;
+			while(!_services[randomServiceIndex].IsRewardedAdLoaded() && misses++ < _services.Count) {
 				_services[randomServiceIndex].LoadRewardedAd();
-				randomServiceIndex = UnityEngine.Random.Range(0, _services.Count);
+				randomServiceIndex = (randomServiceIndex + 1) % _services.Count;
 			}
 			_services[randomServiceIndex].PlayRewardedAd();
 
@@ -152,9 +155,10 @@ namespace Alrafen.Ads {
 			// within 0..Count-1 when at least one provider is registered.
 			int randomServiceIndex = UnityEngine.Random.Range(0, _services.Count);
 
-			while(!_services[randomServiceIndex].IsAdLoaded()) {
+			int misses = 0;
+			while(!_services[randomServiceIndex].IsAdLoaded() && misses++ < _services.Count) {
 				_services[randomServiceIndex].LoadAd();
-				randomServiceIndex = UnityEngine.Random.Range(0, _services.Count);
+				randomServiceIndex = (randomServiceIndex + 1) % _services.Count;
 			}
 			_services[randomServiceIndex].PlayAd();
 
@@ -164,9 +168,10 @@ namespace Alrafen.Ads {
 
 			int randomServiceIndex = UnityEngine.Random.Range(0, _services.Count);
 
-			while(!_services[randomServiceIndex].IsRewardedAdLoaded()) {
+			int misses = 0;
+			while(!_services[randomServiceIndex].IsRewardedAdLoaded() && misses++ < _services.Count) {
 				_services[randomServiceIndex].LoadRewardedAd();
-				randomServiceIndex = UnityEngine.Random.Range(0, _services.Count);
+				randomServiceIndex = (randomServiceIndex + 1) % _services.Count;
 			}
 			_services[randomServiceIndex].PlayRewardedAd();
 
