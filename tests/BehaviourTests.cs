@@ -165,6 +165,39 @@ namespace Tests
         }
 
         [Fact]
+        public void ASecondBoatOrEnemiesManagerLeavesTheFirstOneInPlace()
+        {
+            StartScene();
+            GameObject first = new GameObject("BoatManager");
+            first.SetActive(false);
+            BoatManager manager = first.AddComponent<BoatManager>();
+            manager.prefabBigBoats = new[] { Scene.Boats.prefabBigBoats };
+            manager.probsBig = new float[] { 1 };
+            manager.spawnsBoats = Scene.Boats.spawnsBoats;
+            manager.spawnsProbs = Scene.Boats.spawnsProbs;
+            first.SetActive(true);
+
+            GameObject second = new GameObject("Second");
+            second.SetActive(false);
+            BoatManager secondManager = second.AddComponent<BoatManager>();
+            secondManager.spawnsBoats = Scene.Boats.spawnsBoats;
+            secondManager.spawnsProbs = Scene.Boats.spawnsProbs;
+            BoatSpawner secondSpawner = second.AddComponent<BoatSpawner>();
+            secondSpawner.spawnsBoats = Scene.Boats.spawnsBoats;
+            secondSpawner.spawnsProbs = Scene.Boats.spawnsProbs;
+            EnemiesManager secondEnemies = second.AddComponent<EnemiesManager>();
+            secondEnemies.waypoint = Scene.Enemies.waypoint;
+            secondEnemies.spawnsEnemies = Scene.Enemies.spawnsEnemies;
+            secondEnemies.spawnsProbs = Scene.Enemies.spawnsProbs;
+            second.SetActive(true);
+            World.Step(Frame);
+            Assert.Same(manager, BoatManager.Instance);
+            Assert.Same(Scene.Boats, BoatSpawner.Instance);
+            Assert.Same(Scene.Enemies, EnemiesManager.Instance);
+            Assert.Empty(World.Exceptions);
+        }
+
+        [Fact]
         public void SetBoolAtStartSetsItsParameterOnStateEntry()
         {
             Animator animator = Add<Animator>();

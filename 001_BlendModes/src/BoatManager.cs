@@ -31,9 +31,11 @@ public class BoatManager : MonoBehaviour {
     #endregion
 
     private void Awake() {
-        // Destroy runs at the end of the frame, so a duplicate still overwrites _instance below.
+        // Destroy runs at the end of the frame, so a duplicate returns here and leaves _instance
+        // and the pool to the first manager.
         if (Instance != null) {
             Destroy(gameObject);
+            return;
         }
         _instance = this;
 
@@ -78,7 +80,7 @@ public class BoatManager : MonoBehaviour {
 
     #region BigBoat Functions
     private void OnDestroy() {
-        bigBPoolObj.DeInit();
+        bigBPoolObj?.DeInit();
     }
 
     public GameObject GetBigBoat() {

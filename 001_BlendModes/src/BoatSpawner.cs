@@ -89,11 +89,12 @@ public class BoatSpawner : MonoBehaviour
 
     private void Awake()
     {
-        // A second spawner destroys its GameObject but still sets itself as the instance and
-        // builds its pools.
+        // A second spawner destroys its GameObject and returns, leaving the instance and the
+        // pools to the first one.
         if (Instance != null)
         {
             Destroy(gameObject);
+            return;
         }
 
         _instance = this;
@@ -207,11 +208,11 @@ public class BoatSpawner : MonoBehaviour
 
     private void OnDestroy()
     {
-        pirateBPoolObj.DeInit();
-        smallBPoolObj.DeInit();
-        mediumBPoolObj.DeInit();
-        bigBPoolObj.DeInit();
-        hugeBPoolObj.DeInit();
+        pirateBPoolObj?.DeInit();
+        smallBPoolObj?.DeInit();
+        mediumBPoolObj?.DeInit();
+        bigBPoolObj?.DeInit();
+        hugeBPoolObj?.DeInit();
     }
 
     public GameObject GetSmallBoat()

@@ -61,7 +61,7 @@ public class EnemiesManager : MonoBehaviour {
 	public List<GameObject> activeEnemies;
 
 	/// <summary>
-	/// Set in Awake to the latest instance.
+	/// Set in Awake to the first instance.
 	/// </summary>
 	protected static EnemiesManager _instance;
 	public static EnemiesManager Instance {
@@ -102,11 +102,12 @@ public class EnemiesManager : MonoBehaviour {
 	// Awake is called when the script instance is being loaded.
 	void Awake()
 	{
-		// A duplicate is destroyed, yet the lines below still run and it takes over the instance
-		// and builds its own pools.
+		// A duplicate is destroyed and returns here, leaving the instance and the pools to the
+		// first manager.
 		if (Instance != null)
 		{
 			GameObject.Destroy(gameObject);
+			return;
 		}
 
 		_instance = this;
@@ -167,8 +168,8 @@ public class EnemiesManager : MonoBehaviour {
 
 	void OnDestroy()
 	{
-		crowPool.DeInit();
-		ghostPool.DeInit();
+		crowPool?.DeInit();
+		ghostPool?.DeInit();
 	}
 
 	public GameObject GetEnemy()

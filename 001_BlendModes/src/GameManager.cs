@@ -80,15 +80,15 @@ public class GameManager : MonoBehaviour
     public int Ghosts { get { return _ghostsDefeated; } }
 
     /// <summary>
-    /// Singleton guard: a second instance destroys its own GameObject, but execution continues and
-    /// _instance is still overwritten with the new component, so the later instance wins the static
-    /// reference.
+    /// Singleton guard: a second instance destroys its own GameObject and leaves the first one as
+    /// the static reference.
     /// </summary>
     void Awake()
     {
         if (Instance != null)
         {
             Destroy(gameObject);
+            return;
         }
 
         _instance = this;
