@@ -162,6 +162,8 @@ namespace Tests
             Boat boat = WreckABoat();
             Assert.True(boat.Health <= 0 || !boat.gameObject.activeSelf);
             Assert.Equal("gameOver", LastTrigger);
+            Run(1f);
+            Assert.DoesNotContain(boat.gameObject, Scene.Boats.activeSmallBoats);
         }
 
         [Fact]

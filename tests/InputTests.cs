@@ -113,11 +113,16 @@ namespace Tests
             Assert.Single(input.Touches);
             SceneManager.LoadScene(1);
             Assert.Empty(input.Touches);
+
+            World.SetSecondaryTouches(new Touch { position = new Vector2(550, 100) });
+            Assert.Equal(new Vector2(0.5f, 0), input.RightStick);
+            Assert.Equal(Vector2.zero, input.LeftStick);
         }
 
         class ProbeTouch : TouchEx
         {
             public ProbeTouch() : base(3, 0, 0) { }
+            public ProbeTouch(int id) : base(id) { }
             public float Speed { get { return motion_speed; } }
             public int State { get { return state; } }
         }
@@ -137,6 +142,9 @@ namespace Tests
             Assert.Equal(TouchEx.TOUCH_STOPPED, touch.State);
             Assert.False(touch.IsMoving());
             Assert.Equal(4, touch.Path.Count);
+            ProbeTouch byId = new ProbeTouch(4);
+            byId.Update(300, 400);
+            Assert.Equal(0f, byId.Speed);
 
             TouchPoint origin = new TouchPoint(0, 0, 0);
             Assert.Equal(5f, origin.GetDistance(3, 4));

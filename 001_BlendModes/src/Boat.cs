@@ -180,9 +180,27 @@ public class Boat : MonoBehaviour
         yield return new WaitForSeconds(1f);
         GameManager.Instance.LoseBoat(_lastDamage);
 
+        // A sunk boat goes back to its own type's pool, as at the end of its route.
         if (isBigBoat)
         {
-            BoatSpawner.Instance.DestroyBigBoat(this);
+            switch (boatType)
+            {
+                case BoatType.PIRATE:
+                    BoatSpawner.Instance.DestroyPirateBoat(this);
+                    break;
+                case BoatType.SMALL:
+                    BoatSpawner.Instance.DestroySmallBoat(this);
+                    break;
+                case BoatType.MEDIUM:
+                    BoatSpawner.Instance.DestroyMediumBoat(this);
+                    break;
+                case BoatType.BIG:
+                    BoatSpawner.Instance.DestroyBigBoat(this);
+                    break;
+                case BoatType.HUGE:
+                    BoatSpawner.Instance.DestroyHugeBoat(this);
+                    break;
+            }
         }
     }
 

@@ -116,6 +116,7 @@ namespace UnityEngine
         public static bool secondaryTouchEnabled { get { return touches.Length > 0; } }
         public static int touchCountSecondary { get { return touches.Length; } }
         public static float secondaryTouchHeight { get { return 200f; } }
+        public static float secondaryTouchWidth { get { return 600f; } }
         public static Touch GetSecondaryTouch(int index) { return touches[index]; }
     }
 }

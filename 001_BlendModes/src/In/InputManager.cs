@@ -288,10 +288,9 @@ namespace In
 
         private void CheckForKeyEvents()
         {
-            int keyCodesCount = System.Enum.GetNames(typeof(KeyCode)).Length;
-            for (int i = 0; i < keyCodesCount; i++)
+            // Key codes are not contiguous, so each defined value is checked rather than 0..count-1.
+            foreach (KeyCode key in System.Enum.GetValues(typeof(KeyCode)))
             {
-                KeyCode key = (KeyCode)i;
                 // Up is tested before Down, so a key released and pressed within one frame reports
                 // only Up.
                 if (Input.GetKeyUp(key))
@@ -392,7 +391,7 @@ namespace In
         {
             get
             {
-                return GetStick(0, 0);
+                return GetStick(AndroidInput.secondaryTouchWidth - AndroidInput.secondaryTouchHeight, 0);
             }
         }
 

@@ -46,8 +46,8 @@ namespace In{
             time = (int)(Time.realtimeSinceStartup*1000);
 			path = new List<TouchPoint>();
 			// The start point is seeded into the path so the first Update measures from it. The
-			// id-only constructor leaves the path empty, and its first Update measures from the
-			// current position instead.
+			// id-only constructor leaves the path empty, and its first Update measures from its own
+			// new point, so it starts at speed 0.
 			path.Add(new TouchPoint(xpos, ypos, (int)(Time.realtimeSinceStartup*1000)));
 
             state = TOUCH_ADDED;
@@ -64,12 +64,10 @@ namespace In{
 			if (path.Count > 0)
 			    ltpoint = path[path.Count - 1];
 			else
-			    ltpoint = new TouchPoint(xpos, ypos, ct);
+			    ltpoint = new TouchPoint(xp, yp, ct);
 
 
 			
-			// ltpoint must be taken before this call, because its fallback reads the old xpos and
-			// ypos that base.Update overwrites.
 			base.Update(xp, yp);
             float delta_x = xpos - ltpoint.GetX();
             float delta_y = ypos - ltpoint.GetY();
