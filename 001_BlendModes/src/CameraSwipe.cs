@@ -80,6 +80,11 @@ public class CameraSwipe : MonoBehaviour
 			
 			desiredRotation = _myTransfrom.rotation.eulerAngles;
 			
+			// The glide is kept out of the forbidden pitch band as the drag is.
+			if (desiredRotation.x >= minRotation && desiredRotation.x < maxRotation)
+			{
+				desiredRotation.x = Mathf.Abs(desiredRotation.x - minRotation) < Mathf.Abs(desiredRotation.x - maxRotation) ? minRotation : maxRotation;
+			}
 
 						desiredRotation.z = 0;
 			

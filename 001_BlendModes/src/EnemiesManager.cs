@@ -198,9 +198,8 @@ public class EnemiesManager : MonoBehaviour {
 		m.Reset();
 		m.transform.position = Vector3.one * 1000; //Movemos hasta la radiola.
 		
-		// Ghosts are told apart only by this exact instance name. Any other ghost prefab would be
-		// released into the crow pool.
-		if( m.name.CompareTo("GhostOrange(Clone)") == 0 ) 
+		// Ghosts are told apart by their life component's type, whichever ghost prefab they came from.
+		if( m.GetComponentInChildren<LifeComponent>().type == LifeComponent.EnemyType.GHOST ) 
 			ghostPool.ReleaseObject( m.gameObject );
 		else 
 			crowPool.ReleaseObject( m.gameObject );

@@ -893,7 +893,7 @@ public class GameManager : MonoBehaviour
             yield return null;
             // If loading the cardboard device fails, the device is set to none before XR is
             // enabled.
-            if (XRSettings.loadedDeviceName == null)
+            if (string.IsNullOrEmpty(XRSettings.loadedDeviceName))
             {
                 XRSettings.LoadDeviceByName("none");
                 yield return null;

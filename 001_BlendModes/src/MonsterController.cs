@@ -121,7 +121,7 @@ public class MonsterController : MonoBehaviour {
 
                     // Movement stops within 0.1 units of the target.
                     if ((_movementTarget.position - transform.position).magnitude > 0.1f) {
-                        _myTransform.position += Vector3.Lerp(oldDirection, direction, Time.deltaTime) * wanderSpeed *
+                        _myTransform.position += Vector3.Lerp(oldDirection, direction, _elapsedTime) * wanderSpeed *
                                                  Time.deltaTime;
                     }
 

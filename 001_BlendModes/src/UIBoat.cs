@@ -112,6 +112,7 @@ public class UIBoat : MonoBehaviour {
             yield return new WaitForEndOfFrame();
             t -= Time.deltaTime;
         }
+        healthBar.fillAmount = 0;
     }
 
     public void SetCharge(float amount) {
