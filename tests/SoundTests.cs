@@ -85,6 +85,12 @@ namespace Tests
             Assert.Equal(1, Playing(loop));
             sound.StopFX(loop, false);
             Assert.Equal(0, Playing(loop));
+
+            loop.maxSoundsAtOnce = 3;
+            for (int i = 0; i < 3; i++) sound.PlayFX(loop, false);
+            sound.StopFX(loop, true);
+            Run(1.5f);
+            Assert.Equal(2, Playing(loop));
         }
 
         [Fact]
@@ -107,6 +113,10 @@ namespace Tests
             Run(1.5f);
             Assert.False(Dialog.isPlaying);
             Assert.Null(Dialog.clip);
+
+            Game.RemoveManager<SoundManager>();
+            World.Step(Frame);
+            Assert.Null(GameObject.Find("AudioSourceDialog"));
         }
 
         [Fact]
@@ -118,6 +128,15 @@ namespace Tests
             Assert.Equal(0f, sound.GetComponent<AudioSource>().volume);
             sound.SetFXVolume(0.25f);
             Assert.All(Slots, s => Assert.Equal(0.25f, s.volume));
+
+            sound.SetMusicVolume(0.5f);
+            AudioClipWrapper music = Clip("music", 30, true), shot = Clip("shot", 5);
+            music.volume = shot.volume = 0.8f;
+            sound.PlayMusic(music, true);
+            sound.PlayFX(shot, false);
+            Run(1.5f);
+            Assert.Equal(0.4f, sound.GetComponent<AudioSource>().volume, 3);
+            Assert.Equal(0.2f, Slots.Single(s => s.clip == shot.audio).volume, 3);
         }
     }
 }

@@ -24,14 +24,14 @@ namespace Alrafen.Sound
 			get { return GetComponent<AudioSource>(); }
 		}
 
-		public void FadeIn(AudioClipWrapper clip)
+		public void FadeIn(AudioClipWrapper clip, float volume = 1f)
 		{
 			StopFadeOut();
 			Stop(ref _fadeIn);
 			SoundManager.SetAudioSourceSettings(Source, clip);
 			Source.volume = 0;
 			Source.Play();
-			_fadeIn = StartCoroutine(FadeInR(clip.volume));
+			_fadeIn = StartCoroutine(FadeInR(clip.volume * volume));
 		}
 
 		public void FadeOut()
@@ -48,18 +48,18 @@ namespace Alrafen.Sound
 			Stop(ref _fadeOut);
 		}
 
-		public IEnumerator CrossFade(AudioClipWrapper clip, bool skipFadeIn)
+		public IEnumerator CrossFade(AudioClipWrapper clip, bool skipFadeIn, float volume = 1f)
 		{
 			FadeOut();
 			yield return _fadeOut;
 			if (skipFadeIn)
 			{
-				SoundManager.SetAudioSourceSettings(Source, clip);
+				SoundManager.SetAudioSourceSettings(Source, clip, volume);
 				Source.Play();
 			}
 			else
 			{
-				FadeIn(clip);
+				FadeIn(clip, volume);
 			}
 		}
 

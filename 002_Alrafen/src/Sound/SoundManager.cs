@@ -108,7 +108,7 @@ namespace Alrafen.Sound
 			
 			if ( this._dialogAudioSource )
 			{
-				Destroy(this.gameObject);
+				Destroy(this._dialogAudioSource.gameObject);
 				
 			}
 			
@@ -132,13 +132,14 @@ namespace Alrafen.Sound
 
 		/// <summary>
 		/// Copies every per-clip setting onto the source, so a reused slot carries nothing over
-		/// from its previous clip except the 3D values.
+		/// from its previous clip except the 3D values. The clip's volume is scaled by the user's
+		/// volume for that kind of sound.
 		/// </summary>
-		internal static void SetAudioSourceSettings(AudioSource source, AudioClipWrapper audio)
+		internal static void SetAudioSourceSettings(AudioSource source, AudioClipWrapper audio, float volume = 1f)
 		{
 			source.clip = audio.audio;
 			source.outputAudioMixerGroup = audio.output;
-			source.volume = audio.volume;
+			source.volume = audio.volume * volume;
 			source.pitch = audio.pitch;
 			source.panStereo= audio.pan;
 			source.GetComponent<FadeComponent>().fadeOutConfig = audio.fadeOutCurve;
@@ -167,17 +168,17 @@ namespace Alrafen.Sound
 				// directly.
 				if ( this._backgroundAudioSource.isPlaying)
 				{	
-					StartCoroutine(this._backgroundAudioSource.GetComponent<FadeComponent>().CrossFade(audioClip, !fadeIn));
+					StartCoroutine(this._backgroundAudioSource.GetComponent<FadeComponent>().CrossFade(audioClip, !fadeIn, this._musicVolume));
 				}
 				else
 				{
 					if ( fadeIn )
 					{
-						this._backgroundAudioSource.GetComponent<FadeComponent>().FadeIn(audioClip);
+						this._backgroundAudioSource.GetComponent<FadeComponent>().FadeIn(audioClip, this._musicVolume);
 					}
 					else
 					{
-						SetAudioSourceSettings(this._backgroundAudioSource, audioClip);
+						SetAudioSourceSettings(this._backgroundAudioSource, audioClip, this._musicVolume);
 						this._backgroundAudioSource.Play();
 					}
 				}
@@ -277,13 +278,13 @@ namespace Alrafen.Sound
 						
 						
 						//Setup				
-						SetAudioSourceSettings(source, clip);
+						SetAudioSourceSettings(source, clip, this._sfxVolume);
 						
 						soundSpot.transform.position = position;
 						
 						if ( fadein )
 						{
-							source.GetComponent<FadeComponent>().FadeIn(clip);
+							source.GetComponent<FadeComponent>().FadeIn(clip, this._sfxVolume);
 						}
 						else
 						{
@@ -391,13 +392,17 @@ namespace Alrafen.Sound
 					this._sfxLoopQueue.Add(keyIns,num);
 				}
 				
+				// A fading slot keeps its clip until the fade ends, so the slots stopped here are
+				// counted off by hand.
+				int loops = this.LoopsPlaying(keyIns);
 				foreach( Pair<GameObject, AudioSource> slot in this._sfxAudioSourcesPool )
 				{
 					// Slots are stopped only while more slots hold the clip than requests remain.
-					// For example, 3 slots with the count dropping to 2: an immediate stop clears
-					// one clip, after which 2 < 2 fails.
-					if (slot.second.clip !=null &&  slot.second.clip.GetInstanceID() == clip.audio.GetInstanceID() && num < this.LoopsPlaying(slot.second.clip.GetInstanceID()))
+					// For example, 3 slots with the count dropping to 2: one slot is stopped, after
+					// which 2 < 2 fails.
+					if (slot.second.clip !=null &&  slot.second.clip.GetInstanceID() == clip.audio.GetInstanceID() && num < loops)
 					{
+						loops--;
 						if ( fadeout )
 						{
 							slot.second.GetComponent<FadeComponent>().FadeOut();
