@@ -75,7 +75,8 @@ namespace Tests
             selfRemoving = new Timer(0.5f, 0, 3, true, true, () => { removed++; timers.RemoveTimer(selfRemoving); });
             timers.AddTimer(selfRemoving);
             timers.AddTimer(new Timer(0.5f, 0, 0, true, true, () => scaled++));
-            timers.AddTimer(new Timer(0.5f, 0, 0, true, true, () => unscaled++, true));
+            Timer unscaledTimer = new Timer(0.5f, 0, 0, true, true, () => unscaled++, true);
+            timers.AddTimer(unscaledTimer);
 
             Time.timeScale = 0;
             Run(1f);
@@ -87,6 +88,13 @@ namespace Tests
             Assert.Equal(1, removed);
             Assert.Empty(World.Exceptions);
             Assert.Equal(0, notified);
+
+            unscaledTimer.Reset();
+            unscaledTimer.Enabled = true;
+            timers.AddTimer(unscaledTimer);
+            Time.timeScale = 0;
+            Run(1f);
+            Assert.Equal(2, unscaled);
             Notifications.RemoveAllListeners("OnTimerTimeOut");
         }
     }

@@ -24,17 +24,17 @@ namespace Alrafen.Timer
 		private float _originalTimer;			
 		private int _originalRepeatCount;
 		private float _originalDelay;
+		private bool _originalUnscaled;
 
 		/// <summary>
-		/// This also forces UnscaledTimer to false, even when the timer was constructed as
-		/// unscaled.
+		/// This also restores UnscaledTimer to its construction value.
 		/// </summary>
 		public void Reset()
 		{
 			this.TimeTrigger = this._originalTimer;
 			this.DelayTime = this._originalDelay;
 			this.RepeatCount = this._originalRepeatCount;
-			this.UnscaledTimer = false;
+			this.UnscaledTimer = this._originalUnscaled;
 		}
 		
 		/// <summary>
@@ -57,6 +57,7 @@ namespace Alrafen.Timer
 			this.Callback = null;
 
 			this.UnscaledTimer = unscaled;
+			this._originalUnscaled = unscaled;
 		}
 
 		/// <summary>
@@ -77,6 +78,7 @@ namespace Alrafen.Timer
 			this._originalDelay = delay;
 
 			this.UnscaledTimer = unscaled;
+			this._originalUnscaled = unscaled;
 		}
 	}
 }
