@@ -1,7 +1,7 @@
 // The host's controls of the engine stand-in (not an engine name): it runs the player loop as the
 // engine does (Awake, OnEnable, Start, FixedUpdate with the trigger and collision messages, Update,
-// Invoke and coroutines, LateUpdate, WaitForEndOfFrame, destroys), runs frames for a span of time,
-// sets the input, and clears the world between tests.
+// Invoke and coroutines, LateUpdate, OnGUI, WaitForEndOfFrame, destroys), runs frames for a span of
+// time, sets the input, and clears the world between tests.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,6 +53,7 @@ namespace StandIn
             RunInvokes();
             ResumeCoroutines(false);
             ForEachBehaviour(b => Send(b, "LateUpdate"));
+            ForEachBehaviour(b => Send(b, "OnGUI"));
             inEndOfFrame = true;
             ResumeCoroutines(true);
             inEndOfFrame = false;

@@ -93,7 +93,7 @@ namespace Tests
             StartMainGame();
             int attacks = 0;
             Notifications.AddListener("Attack", () => attacks++);
-            Tree("<behaviortree><selector name=\"root\"><sequence expression=\"mood == angry\"><event value=\"Attack\" /></sequence>" +
+            Tree("<?xml version=\"1.0\"?><!-- readme tree --><behaviortree><selector name=\"root\"><sequence expression=\"mood == angry\"><event value=\"Attack\" /></sequence>" +
                  "<unknownTask><fail /></unknownTask><message value=\"idle\" /></selector></behaviortree>");
             Game.Blackboard.SetVariable("mood", "angry");
             World.Step(Frame);
@@ -126,6 +126,30 @@ namespace Tests
             Notifications.Invoke("OnBT1Second");
             World.Step(Frame);
             Assert.Equal(new[] { "Msg: open", "Msg: second" }, Log.FindAll(line => line.StartsWith("Msg:")));
+
+            Object.Destroy(Tree("<behaviortree><eventSelector name=\"root\"><fail name=\"BT1Blocked\" /></eventSelector></behaviortree>").gameObject);
+            World.Step(Frame);
+            Log.Clear();
+            Notifications.Invoke("OnBT1Blocked");
+            World.Step(Frame);
+            Assert.DoesNotContain("Msg: open", Log);
+        }
+
+        class Drawn : Manager
+        {
+            public int Draws;
+            protected override void ManagerOnGUI() { Draws++; }
+        }
+
+        [Fact]
+        public void ManagerHooksRunOnlyOnceItIsInitialized()
+        {
+            Drawn manager = new GameObject("Drawn").AddComponent<Drawn>();
+            World.Step(Frame);
+            Assert.Equal(0, manager.Draws);
+            manager.Initialize();
+            World.Step(Frame);
+            Assert.Equal(1, manager.Draws);
         }
 
         [Fact]
@@ -179,7 +203,9 @@ namespace Tests
             Assert.Empty(log);
 
             World.Step(Frame);
-            Assert.Equal(new[] { "1 act", "1 reason", "1 init" }, log);
+            Assert.Equal(new[] { "1 init" }, log);
+            World.Step(Frame);
+            Assert.Equal(new[] { "1 init", "1 act", "1 reason" }, log);
             log.Clear();
             Assert.True(machine.PerformTransition(10));
             Assert.Equal(new[] { "1 end", "2 init" }, log);

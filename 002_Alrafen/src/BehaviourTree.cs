@@ -154,9 +154,9 @@ namespace Alrafen
 				// Malformed XML throws here and leaves _textAssetLoaded false.
 				_xmlDoc.LoadXml (text);
 
-				// FirstChild must be the behaviortree element itself. An XML declaration or a
-				// leading comment makes this check fail, leaving root null.
-				XmlNode rootNode = _xmlDoc.FirstChild;
+				// The document element must be the behaviortree element itself; an XML declaration
+				// or a leading comment before it is passed over.
+				XmlNode rootNode = _xmlDoc.DocumentElement;
 				if (rootNode != null && rootNode.Name.Equals("behaviortree")) 
 				{
 					XmlNodeList childNodeList = rootNode.ChildNodes;

@@ -11,6 +11,7 @@ namespace Alrafen
 	public class EventSelector : BehaviourTask
 	{
         private BehaviourTask _childEventToRun;  // Stores the child that should be executed.
+        private System.Collections.Generic.Dictionary<BehaviourTask, Callback> _listeners = new System.Collections.Generic.Dictionary<BehaviourTask, Callback>();
 
         public override void Setup(XmlNode node)
         {
@@ -40,6 +41,7 @@ namespace Alrafen
                 // Listeners are keyed only by event name. Two children with the same name in
                 // different trees all receive the same notification.
                 Notifications.AddListener(eventType, listener);
+                _listeners[child] = listener;
             }
         }
 
@@ -50,9 +52,8 @@ namespace Alrafen
             foreach (BehaviourTask child in children)
             {
                 string eventType = "On" + child.Name;
-                // This removes every listener for the name, including ones that other trees
-                // registered.
-                Notifications.RemoveAllListeners(eventType);
+                // Only this selector's own listener goes; other trees keep theirs.
+                Notifications.RemoveListener(eventType, _listeners[child]);
             }
         }
 
@@ -75,6 +76,7 @@ namespace Alrafen
                     if (child.Status != TaskStatus.Done && child.Run(blackboard) == RunResult.Success)
                     {
                         status = TaskStatus.Ready;
+                        _childEventToRun = null;
 
                         return RunResult.Success;
                     }

@@ -11,6 +11,7 @@ namespace Alrafen
     public class EventSequence : BehaviourTask
     {
         private BehaviourTask _childEventToRun;  // Stores the child that should be executed.
+        private System.Collections.Generic.Dictionary<BehaviourTask, Callback> _listeners = new System.Collections.Generic.Dictionary<BehaviourTask, Callback>();
 
         public override void Setup(XmlNode node)
         {
@@ -37,6 +38,17 @@ namespace Alrafen
                 };
 
                 Notifications.AddListener(eventType, listener);
+                _listeners[child] = listener;
+            }
+        }
+
+        public override void DeInit()
+        {
+            base.DeInit();
+
+            foreach (BehaviourTask child in children)
+            {
+                Notifications.RemoveListener("On" + child.Name, _listeners[child]);
             }
         }
 

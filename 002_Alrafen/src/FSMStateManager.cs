@@ -12,6 +12,7 @@ namespace Alrafen
         private List<FSMState> _fsmStates;
         private int _currentStateID;
         private FSMState _currentState;
+        private bool _firstStateInitPending;
 
         /// <summary>
         /// The list is built in the constructor so AddState works even before Awake has run.
@@ -38,7 +39,9 @@ namespace Alrafen
         //Update and all internal functions
         protected virtual void Update() {
             // Update uses _currentState without a null check, so at least one state must be added
-            // before the first frame.
+            // before the first frame. Nothing runs until the first state's ActOnInit has run.
+            if (_firstStateInitPending)
+                return;
             _currentState.Act();
             _currentState.Reason();
         }
@@ -60,6 +63,7 @@ namespace Alrafen
                 _currentStateID = fsmState.ID;
                 // ActOnInit for the first state runs one frame later, so the rest of the states
                 // can be added in the same frame before it starts.
+                _firstStateInitPending = true;
                 StartCoroutine(ActOnInitFirstState());
                 return;
             }
@@ -82,6 +86,7 @@ namespace Alrafen
         {
             yield return 1;
             _currentState.ActOnInit();
+            _firstStateInitPending = false;
         }
 
 
@@ -129,15 +134,16 @@ namespace Alrafen
                 DebugLog.LogError("FSM ERROR: Current State (" + _currentState + ") does not have a target state " + "for this transition " + transition);
                 return false;
             }
-            // The current ID changes before the lookup, so if no registered state has that ID, the
-            // ID and _currentState end up out of step and the method still returns true.
-            _currentStateID = id;
+            // If no registered state has the target ID, nothing changes and the method returns
+            // false.
             //Update the currentStateID and go to execute Actions
             foreach (FSMState state in _fsmStates)
             {
                 //find state in array
-                if (state.ID == _currentStateID)
+                if (state.ID == id)
                 {
+                    _currentStateID = id;
+
                     // Do the post processing of the state before setting the new one
                     _currentState.ActOnEnd();
 
@@ -147,11 +153,11 @@ namespace Alrafen
                     // The order is ActOnEnd on the old state, then the swap, then ActOnInit on the
                     // new one. A transition to the same state still runs both calls.
                     _currentState.ActOnInit();
-                    break;
+                    return true;
                 }
             }
 
-            return true;
+            return false;
         }
         private void PerformTransitionListener(int transition)
         {

@@ -140,6 +140,13 @@ namespace Alrafen
 				PostRender();
 			}
 		}
+
+		void OnGUI() {
+			if (initialized)
+			{
+				ManagerOnGUI();
+			}
+		}
 #endregion
 	}
 }
