@@ -105,9 +105,9 @@ namespace Alrafen
         /// <param name='node'>The XmlNode to use.</param>
         public virtual void Setup(XmlNode node) 
 		{
-			// The check reads the attribute's Name, which is the literal "name" whenever the
-			// attribute exists, so an empty name value is still accepted as the task name.
-			if (node.Attributes["name"] != null && node.Attributes["name"].Name != string.Empty)
+			// An empty name or expression counts as missing. An empty value is kept, since an event
+			// sends it as a notification name.
+			if (node.Attributes["name"] != null && node.Attributes["name"].Value != string.Empty)
 			{
 				Name = node.Attributes["name"].Value;
 			}
@@ -118,7 +118,7 @@ namespace Alrafen
                 Name = ToString();
 			}
 
-			if (node.Attributes["expression"] != null && node.Attributes["expression"].Name != string.Empty) 
+			if (node.Attributes["expression"] != null && node.Attributes["expression"].Value != string.Empty) 
 			{
 				expression = node.Attributes["expression"].Value;
 			}

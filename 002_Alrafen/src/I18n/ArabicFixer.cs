@@ -65,8 +65,8 @@ namespace Alrafen.I18n
 
             if ( str.Contains( "\n" ) )
             {
-                // Normalizes "\n" so the split below needs a single separator.
-                str = str.Replace( "\n", Environment.NewLine );
+                // Normalizes "\r\n" and "\n" so the split below needs a single separator.
+                str = str.Replace( "\r\n", "\n" ).Replace( "\n", Environment.NewLine );
             }
 
             if ( str.Contains( Environment.NewLine ) )
