@@ -6,7 +6,7 @@ using UnityEngine;
 public class CameraSwipe : MonoBehaviour
 {
 
-    private Transform _myTransfrom;
+    private Transform _myTransform;
 
     private Vector3 originalPoint;
     private Vector3 currentPoint;
@@ -21,7 +21,7 @@ public class CameraSwipe : MonoBehaviour
     
     void Start ()
     {
-        _myTransfrom = GetComponent<Transform>();
+        _myTransform = GetComponent<Transform>();
     }
 
     private float prevRotation_X;
@@ -29,11 +29,11 @@ public class CameraSwipe : MonoBehaviour
     private Quaternion currentRotation;
 	void Update () 
     {
-		prevRotation_X = _myTransfrom.rotation.eulerAngles.x;
+		prevRotation_X = _myTransform.rotation.eulerAngles.x;
         if (Input.GetMouseButtonDown(0))
         {
             originalPoint = Input.mousePosition;
-            originalRotation = _myTransfrom.rotation.eulerAngles;
+            originalRotation = _myTransform.rotation.eulerAngles;
         }
         else if (Input.GetMouseButton(0))
         {
@@ -42,10 +42,10 @@ public class CameraSwipe : MonoBehaviour
 	        // holding the mouse still keeps turning.
 	        vectorRotation.x = (currentPoint.y - originalPoint.y);
 		    vectorRotation.y = (originalPoint.x - currentPoint.x);
-			_myTransfrom.Rotate(-vectorRotation * Time.deltaTime / 6f);
+			_myTransform.Rotate(-vectorRotation * Time.deltaTime / 6f);
 			
 			
-	        desiredRotation = _myTransfrom.rotation.eulerAngles;
+	        desiredRotation = _myTransform.rotation.eulerAngles;
 
 			
 
@@ -66,7 +66,7 @@ public class CameraSwipe : MonoBehaviour
 			// Keeping roll at zero stops the combined x and y turns from tilting the horizon.
 			desiredRotation.z = 0;
 
-			_myTransfrom.rotation = Quaternion.Euler(desiredRotation);
+			_myTransform.rotation = Quaternion.Euler(desiredRotation);
         }
         else
         {
@@ -75,10 +75,10 @@ public class CameraSwipe : MonoBehaviour
 			// after release.
 			vectorRotation.x = Mathf.Lerp(vectorRotation.x, 0, Time.deltaTime * 10);
 			vectorRotation.y = Mathf.Lerp(vectorRotation.y, 0, Time.deltaTime * 10);
-			_myTransfrom.Rotate(-vectorRotation * Time.deltaTime / 6f);
+			_myTransform.Rotate(-vectorRotation * Time.deltaTime / 6f);
 			
 			
-			desiredRotation = _myTransfrom.rotation.eulerAngles;
+			desiredRotation = _myTransform.rotation.eulerAngles;
 			
 			// The glide is kept out of the forbidden pitch band as the drag is.
 			if (desiredRotation.x >= minRotation && desiredRotation.x < maxRotation)
@@ -88,7 +88,7 @@ public class CameraSwipe : MonoBehaviour
 
 						desiredRotation.z = 0;
 			
-						_myTransfrom.rotation = Quaternion.Euler(desiredRotation);
+						_myTransform.rotation = Quaternion.Euler(desiredRotation);
         }
     }
 }

@@ -392,7 +392,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            StartCoroutine(WaitFoInterstitialAd());
+            StartCoroutine(WaitForInterstitialAd());
         }
         }
 
@@ -584,7 +584,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    IEnumerator WaitFoInterstitialAd()
+    IEnumerator WaitForInterstitialAd()
     {
         bool loaded = false;
         float t = 0;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// point.
 /// </summary>
 public class Spotlight : MonoBehaviour {
-    private float spotligh_to_hitpoint_xz;
+    private float spotlight_to_hitpoint_xz;
     private float spotlight_height;
     private Vector3 hitpoint;
     private float hipotenusa;
@@ -31,7 +31,7 @@ public class Spotlight : MonoBehaviour {
     void Update() {
         hitpoint = beaconController.GetHitPoint();
         Debug.DrawLine(transform.position, hitpoint);
-        spotligh_to_hitpoint_xz = Vector3.Distance(new Vector3(transform.position.x, 0, transform.position.z), hitpoint);
+        spotlight_to_hitpoint_xz = Vector3.Distance(new Vector3(transform.position.x, 0, transform.position.z), hitpoint);
         hipotenusa = Vector3.Distance(gameObject.transform.position, hitpoint);
 
         // The two Asin terms give the angle at the light between the far and near edges of half
@@ -42,8 +42,8 @@ public class Spotlight : MonoBehaviour {
             Mathf.Sqrt(Mathf.Abs(happyConstant * transform.rotation.x)) *
             2f *
             (
-                Mathf.Asin(spotligh_to_hitpoint_xz / hipotenusa) * Mathf.Rad2Deg -
-                Mathf.Asin((spotligh_to_hitpoint_xz - (elipse_length / 2f)) / hipotenusa) * Mathf.Rad2Deg
+                Mathf.Asin(spotlight_to_hitpoint_xz / hipotenusa) * Mathf.Rad2Deg -
+                Mathf.Asin((spotlight_to_hitpoint_xz - (elipse_length / 2f)) / hipotenusa) * Mathf.Rad2Deg
             );
     }
 }

@@ -114,11 +114,11 @@ namespace Alrafen.Sound
 			
 			for (int i=0; i < this._sfxAudioSourcesPool.Count; i++)
 			{
-				Pair<GameObject, AudioSource> bullet = this._sfxAudioSourcesPool[i];
+				Pair<GameObject, AudioSource> slot = this._sfxAudioSourcesPool[i];
 				
-				if (bullet != null && bullet.first != null)
+				if (slot != null && slot.first != null)
 				{
-					Destroy(bullet.first);
+					Destroy(slot.first);
 				}
 			}
 		

@@ -43,16 +43,16 @@ namespace BlendModes
 			if(Application.isEditor && renderMode == RenderMode.Framebuffer)
 				renderMode = RenderMode.Grab;
 
-			BlendMaterial blendMataterial = new BlendMaterial(objectType, renderMode, blendMode);
+			BlendMaterial blendMaterial = new BlendMaterial(objectType, renderMode, blendMode);
 
 			// Reuse a cached material for the same settings
 			if (objectType != ObjectType.MeshDefault && objectType != ObjectType.ParticleDefault)
 			{
 				// A passed-in shader is not part of the key, so a cached material for the same
 				// settings is returned whichever shader is given.
-				if(cachedMaterials.Exists(m => m.IsEqual(blendMataterial)))
+				if(cachedMaterials.Exists(m => m.IsEqual(blendMaterial)))
 				{
-					return cachedMaterials.Find (m => m.IsEqual(blendMataterial)).Material;
+					return cachedMaterials.Find (m => m.IsEqual(blendMaterial)).Material;
 				}
 			}
 
@@ -63,8 +63,8 @@ namespace BlendModes
 			material.hideFlags = HideFlags.HideAndDontSave;
 			material.EnableKeyword ("Bm" + blendMode.ToString ());
 		
-			blendMataterial.Material = material;
-			cachedMaterials.Add(blendMataterial);
+			blendMaterial.Material = material;
+			cachedMaterials.Add(blendMaterial);
 
 			return material;
 		}

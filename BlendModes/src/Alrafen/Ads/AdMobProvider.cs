@@ -122,14 +122,14 @@ namespace Alrafen.Ads {
 
 			// The interstitial always uses the first placement, so the config needs at least one
 			// placement ID.
-			string ID = placementIDs[0];
+			string id = placementIDs[0];
 
 			// The previous interstitial is released before a new one is created for each request.
 			if (interstitial != null) {
 				interstitial.Destroy();
 			}
 
-			interstitial = new InterstitialAd(ID);
+			interstitial = new InterstitialAd(id);
 
 			// Called when an ad request failed to load.
 			interstitial.OnAdFailedToLoad += this.HandleOnAdFailedToLoad;
