@@ -82,7 +82,7 @@ namespace Alrafen
                 return _map[trans];
             }
             //else we return 0 
-            DebugLog.LogError("FSMState ERROR: " + trans + " FSMTransition passed to the State was not on the list"); ;
+            DebugLog.LogError("FSMState ERROR: " + trans + " FSMTransition passed to the State was not on the list");
             // Returning 0 tells the caller the transition is not known, and PerformTransition
             // treats it as a failure.
             return 0;

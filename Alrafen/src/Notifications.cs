@@ -21,7 +21,7 @@ namespace Alrafen
                     eventTable.Add(hash, null);
                 }
 
-                eventTable[hash] = (Callback) System.Delegate.Combine(eventTable[hash], handler);
+                eventTable[hash] = System.Delegate.Combine(eventTable[hash], handler);
             }
         }
 
@@ -33,7 +33,7 @@ namespace Alrafen
 
                 if (eventTable.ContainsKey(hash))
                 {
-                    eventTable[hash] = (Callback)System.Delegate.Remove(eventTable[hash], handler);
+                    eventTable[hash] = System.Delegate.Remove(eventTable[hash], handler);
                     // An empty chain is removed, so Invoke finds no entry rather than a null one.
                     if (eventTable[hash] == null)
                     {
@@ -95,7 +95,7 @@ namespace Alrafen
                     eventTable.Add(hash, null);
                 }
 
-                eventTable[hash] = (Callback<T>)System.Delegate.Combine(eventTable[hash], handler);
+                eventTable[hash] = System.Delegate.Combine(eventTable[hash], handler);
             }
         }
 
@@ -107,7 +107,7 @@ namespace Alrafen
 
                 if (eventTable.ContainsKey(hash))
                 {
-                    eventTable[hash] = (Callback<T>)System.Delegate.Remove(eventTable[hash], handler);
+                    eventTable[hash] = System.Delegate.Remove(eventTable[hash], handler);
                     if (eventTable[hash] == null)
                     {
                         eventTable.Remove(hash);

@@ -156,7 +156,7 @@ public class EnemiesManager : MonoBehaviour {
 
 
 		// Spawning stops first so no enemy is added while the active list is being emptied.
-		base.StopAllCoroutines();
+		StopAllCoroutines();
 		while( activeEnemies.Count > 0 )
 		{
 			// DestroyEnemy removes the entry from activeEnemies, so index 0 moves on each pass.

@@ -181,7 +181,7 @@ public class GameManager : MonoBehaviour
     [System.Diagnostics.Conditional("UNITY_ANDROID")]
     void CheckQuitCardboard()
     {
-        if (UnityEngine.Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             Application.Quit();
         }

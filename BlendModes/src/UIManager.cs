@@ -99,7 +99,7 @@ public class UIManager : MonoBehaviour
     public void EnableMainMenu(int enable)
     {
         // Any positive value shows the panel; zero or negative hides it.
-        startPanel.SetActive(enable > 0 ? true : false);
+        startPanel.SetActive(enable > 0);
     }
 
     /// <summary>
@@ -123,7 +123,7 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void EnableTryAgainMenu(int enable)
     {
-        tryAgainPanel.SetActive(enable > 0 ? true : false);
+        tryAgainPanel.SetActive(enable > 0);
     }
 
     public void ShowTryAgainPanel(bool enabled)
@@ -242,7 +242,7 @@ public class UIManager : MonoBehaviour
     {
         if (amount > _reticleFill.fillAmount)
         {
-            _reticleFill.fillAmount = amount; ;
+            _reticleFill.fillAmount = amount;
         }
         else
         {

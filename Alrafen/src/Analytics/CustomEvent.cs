@@ -33,8 +33,7 @@ namespace Alrafen.Analytics
 
         public bool RemoveProperty(string name)
         {
-            bool result = _data.Remove(name);
-            return result;
+            return _data.Remove(name);
         }
 
         public object GetProperty(string name)

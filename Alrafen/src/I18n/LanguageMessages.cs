@@ -84,8 +84,7 @@ namespace Alrafen.I18n
         /// </summary>
         public static new LanguageMessages CreateInstance()
         {
-            var instance = CreateInstance<LanguageMessages>();
-            return instance;
+            return CreateInstance<LanguageMessages>();
         }
 
         public override string ToString()

@@ -152,13 +152,9 @@ namespace Alrafen.I18n
 
         string GetSystemLanguageCode()
         {
-            string languageCode = "English";
-
             //our language mappings, specified at http://msdn.microsoft.com/en-us/library/w2sa9yss.aspx, do not line up
             //exactly to Unity. Notable the Chinese Variants. We will not worry about the differences as they are super small in vocab :)
-            languageCode = Application.systemLanguage.ToString();
-
-            return languageCode;
+            return Application.systemLanguage.ToString();
         }
     }
 }

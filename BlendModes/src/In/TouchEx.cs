@@ -114,10 +114,9 @@ namespace In{
             {
                 if (path.Count > 0)
                 {
-                    TouchPoint _cpoint = path[path.Count - 1];                    
+                    TouchPoint point = path[path.Count - 1];
                     // The z value is fixed at 11 for every position.
-                    Vector3 position = new Vector3(_cpoint.GetX(), _cpoint.GetY(), 11);
-                    return position;
+                    return new Vector3(point.GetX(), point.GetY(), 11);
                 }
 
                 return Vector3.zero;
@@ -132,8 +131,7 @@ namespace In{
                 {
                     // Converts the current mouse position through Camera.main. The path only
                     // decides whether zero is returned.
-                    Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                    return pos;
+                    return Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 }
 
                 return Vector3.zero;

@@ -20,7 +20,7 @@ namespace Alrafen.Ads
 
         public override void Initialize(params object[] parameters)
         {
-            Debug.Log ($"VungleProvider::Initialize()");
+            Debug.Log ("VungleProvider::Initialize()");
 
             base.Initialize(parameters);
         }
@@ -28,7 +28,7 @@ namespace Alrafen.Ads
 
         public override void DeInitialize()
         {
-            Debug.Log($"VungleProvider::DeInitialize()");
+            Debug.Log("VungleProvider::DeInitialize()");
 
             base.DeInitialize();
         }
