@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The game's jobs, through the scene that play/ builds.</summary>
+    /// <summary>The game's matches, menus and ads, through the scene that play/ builds.</summary>
     public class GameTests : WorldTest
     {
         static Animator Canvas { get { return Scene.UI.GetComponent<Animator>(); } }

@@ -98,7 +98,7 @@ namespace Alrafen.Ads {
 		/// </summary>
 		public void PlayAdProbArray(float[] probArray) {
 
-			float[] orderedProbArray = new float[_services.Count];
+			float[] normalizedProbArray = new float[_services.Count];
 
 			float total = 0;
 
@@ -107,10 +107,10 @@ namespace Alrafen.Ads {
 			}
 
 			for(int i=0;i<_services.Count;i++) {
-				orderedProbArray[i] = probArray[i] / total;
+				normalizedProbArray[i] = probArray[i] / total;
 			}
 
-			int randomServiceIndex = RandomHelper.DiceWithWeights(orderedProbArray);
+			int randomServiceIndex = RandomHelper.DiceWithWeights(normalizedProbArray);
 
 			// On a miss, the chosen provider is asked to load and the next one is tried, so the
 			// weights only shape the first pick. A load finishes later, so each provider is tried
@@ -126,7 +126,7 @@ namespace Alrafen.Ads {
 
 		public void PlayRewardedAdProbArray(float[] probArray) {
 
-			float[] orderedProbArray = new float[_services.Count];
+			float[] normalizedProbArray = new float[_services.Count];
 
 			float total = 0;
 
@@ -135,10 +135,10 @@ namespace Alrafen.Ads {
 			}
 
 			for(int i=0;i<_services.Count;i++) {
-				orderedProbArray[i] = probArray[i] / total;
+				normalizedProbArray[i] = probArray[i] / total;
 			}
 
-			int randomServiceIndex = RandomHelper.DiceWithWeights(orderedProbArray);
+			int randomServiceIndex = RandomHelper.DiceWithWeights(normalizedProbArray);
 
 			int misses = 0;
 			while(!_services[randomServiceIndex].IsRewardedAdLoaded() && misses++ < _services.Count) {
